@@ -250,6 +250,20 @@ namespace VbFlowConverter
         delend [ptop - 1] = end;
     }
 
+    //The else part's form is its first word: the index of its '{', of the 'i' of "if", or else of the
+    //';' that ends its statement.
+    private int elseform (int elsei, int end)
+    {
+        int c = elsei + 4;
+        while (code [c] == ' ' || code [c] == '\r' || code [c] == '\n' || code [c] == '\t')
+            c++;
+        if (code [c] == '{' || code [c] == 'i' && code [c + 1] == 'f' && !char.IsLetter (code [c + 2]))
+            return c;
+        while (c < end && code [c] != ';')
+            c++;
+        return c;
+    }
+
     //Begin!
     //It is gross to care about make sure every start is less than the end.
     //You need to note the structure.
@@ -276,7 +290,6 @@ namespace VbFlowConverter
         int g;
         int firstsemi;
         int secondsemi;
-        int nextnode;
         bool elsefound;
         bool isword;
         string westring;
@@ -285,9 +298,9 @@ namespace VbFlowConverter
         int westend;
         int retstart;
         int retend;
-        // An empty range (start equal to end) draws nothing and hands back the incoming value
-        // unchanged.
-        if (start == end)
+        // An empty range (start equal to or past end) draws nothing and hands back the incoming
+        // value unchanged.
+        if (start >= end)
             return bif;
         
         // i, j, k and l carry the last node drawn inside an if branch, an else branch, a for and a
@@ -382,7 +395,7 @@ namespace VbFlowConverter
                     break;
                 }
             }
-            if (!hasline)	prevline=start; 
+            if (!hasline)	prevline=start - 1; 
             column = column + columncount;
 
             if (hasline) {
@@ -457,7 +470,7 @@ namespace VbFlowConverter
                     //The prediction is from here
                 case "cin": 
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -486,7 +499,7 @@ namespace VbFlowConverter
                     break;
                 case "getchar":
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -510,7 +523,7 @@ namespace VbFlowConverter
                     break;
                 case "scanf":
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -534,8 +547,9 @@ namespace VbFlowConverter
                     break;
 
                 case "fscanf":
+                case "printf":
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -560,7 +574,7 @@ namespace VbFlowConverter
 
                 case "cout":
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -585,7 +599,7 @@ namespace VbFlowConverter
                 //printf set input type,i think this is acceptable.
                 case "fprintf":
                     for (c = westart; c <= end; c++) {
-                        if (c == end)
+                        if (c == end && code [c] != ';')
                             return i;
                         if (code [c] == ';') {
                             weend = c;
@@ -661,18 +675,19 @@ namespace VbFlowConverter
 						b = false;
 
 						iselse = false; 
-						for (c = westart + 1; c <= end; c++) {
-							// The else search is purely textual. It takes the first "else"
-							// anywhere after the if's '{', up to end, and it reads c + 3, so it
-							// needs three characters after c to exist.
+						for (c = weend; c <= end; c++) {
+							// The else belongs to this if only when it is the next word after the
+							// then-block. It reads c + 3, so it needs three characters after c to exist.
 							if (code [c] == 'e' && code [c + 1] == 'l' && code [c + 2] == 's' && code [c + 3] == 'e') {
 								elsei = c;
 								iselse = true;
 								break;
 							}
+							if (code [c] != ' ' && code [c] != '\r' && code [c] != '\n' && code [c] != '\t')
+								break;
 						}
 						if (!iselse) {
-
+							link (m, nodeindex + 1, "N");
 							i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
 							return i;
 						}
@@ -680,12 +695,7 @@ namespace VbFlowConverter
 						// decision's row.
 						row = rowelse;
 						column = column + 1;
-						for (c = elsei; c <= end; c++) {
-							if (code [c] == '{' || code [c] == ';' || code [c] == 'i') {
-								westart = c;
-								break;
-							}
-						}
+						westart = elseform (elsei, end);
 						// The else branch's first node will be numbered nodeindex + 1. It is
 						// recorded before that node is drawn.
 						j = nodeindex + 1;
@@ -711,10 +721,6 @@ namespace VbFlowConverter
 							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
 							f = false; 
 							link (i, nodeindex + 1, "");
-
-
-							if (!iselse)
-								link (m, nodeindex + 1, "N");
 
 							// The column returns to the if's column, and columncount grows. The
 							// next function header is shifted right by the extra columns this if
@@ -746,18 +752,22 @@ namespace VbFlowConverter
 									weend++;
 								}
 								del (nodeindex, nodeindex + 1); 
-								duringelse = true; 
-								i = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-								duringelse = false;
+								link (m, nodeindex + 1, "N");
+								f = true;
+								j = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
+								f = false;
+								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
 								i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
 							} else if (code [westart] == ';') { 
 
 								del (nodeindex, nodeindex + 1);
-								duringelse = true;
-								i = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-								duringelse = false;
+								link (m, nodeindex + 1, "N");
+								f = true;
+								j = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
+								f = false;
+								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
 								i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
@@ -769,9 +779,11 @@ namespace VbFlowConverter
 							row = rowelse; 
 							del (nodeindex, nodeindex + 1);
 
-							duringelse = true;
+							link (m, nodeindex + 1, "N");
+							f = true;
 							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-							duringelse = false;
+							f = false;
+							link (i, nodeindex + 1, "");
 
 							column = column - 1;
 							columncount = columncount + 1;
@@ -781,9 +793,9 @@ namespace VbFlowConverter
 						// counted in this column.
 						row = rowcount;
 					} else { //if pression has only one line.
-						duringif = true;
+						b = true;
 						i = solve (weend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-						duringif = false;
+						b = false;
 
 						elsefound = false; 
 						for (c = westart + 1; c <= end; c++) {
@@ -792,22 +804,19 @@ namespace VbFlowConverter
 								elsefound = true; 
 								break;
 							}
+							if (code [c] != ' ' && code [c] != '\r' && code [c] != '\n' && code [c] != '\t')
+								break;
 						}
 						if (!elsefound) {//no else
 							// With no else, the decision links with "N" to whatever node is drawn
 							// next.
 							link (m, nodeindex + 1, "N");
-							i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
 							return i;
 						}
 						row = rowelse;
 						column = column + 1;
-						for (c = elsei; c <= end; c++) {
-							if (code [c] == '{' || code [c] == ';' || code [c] == 'i') {
-								westart = c;
-								break;
-							}
-						}
+						westart = elseform (elsei, end);
 						j = nodeindex + 1; //Prediction
 						if (code [westart] == '{') { //if and else all {} code
 							num = 1;
@@ -821,11 +830,9 @@ namespace VbFlowConverter
 							}
 							row = rowelse;
 							f = true;
-							nextnode = nodeindex + 1;
-							// The generated script loop removes, from the next node's incoming
-							// links, any link whose origin is the current node. It has the same
-							// effect as del, but inside the script.
-							drawlink = drawlink + "for i=1 to af.nodes(" + nextnode.ToString () + ").inlinks.count\r\nif af.nodes(" + nextnode.ToString () + ").inlinks(i).org=af.nodes(" + nodeindex.ToString () + ") then af.nodes(" + nextnode.ToString () + ").inlinks.remove i\r\nnext i\r\n";
+							// Suppresses the chain link from the then-part's last node to the else
+							// part's first node, as in the braced then-part.
+							del (nodeindex, nodeindex + 1);
 							link (m, nodeindex + 1, "N");
 							j = nodeindex;
 							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
@@ -855,20 +862,22 @@ namespace VbFlowConverter
 										num--;
 									weend++;
 								}
-								nextnode = nodeindex + 1;
-								drawlink = drawlink + "for i=1 to af.nodes(" + nextnode.ToString () + ").inlinks.count\r\nif af.nodes(" + nextnode.ToString () + ").inlinks(i).org=af.nodes(" + nodeindex.ToString () + ") then af.nodes(" + nextnode.ToString () + ").inlinks.remove i\r\nnext i\r\n";
-								duringelse = true;
-								i = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-								duringelse = false;
+								del (nodeindex, nodeindex + 1);
+								link (m, nodeindex + 1, "N");
+								f = true;
+								j = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
+								f = false;
+								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
 								i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
 							} else if (code [westart] == ';') { 
-								nextnode = nodeindex + 1;
-								drawlink = drawlink + "for i=1 to af.nodes(" + nextnode.ToString () + ").inlinks.count\r\nif af.nodes(" + nextnode.ToString () + ").inlinks(i).org=af.nodes(" + nodeindex.ToString () + ") then af.nodes(" + nextnode.ToString () + ").inlinks.remove i\r\nnext i\r\n";
-								duringelse = true;
-								i = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-								duringelse = false;
+								del (nodeindex, nodeindex + 1);
+								link (m, nodeindex + 1, "N");
+								f = true;
+								j = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
+								f = false;
+								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
 								i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
@@ -877,18 +886,17 @@ namespace VbFlowConverter
 						} else {
 							//else
 							row = rowelse;
-							nextnode = nodeindex + 1;
-							drawlink = drawlink + "for i=1 to af.nodes(" + nextnode.ToString () + ").inlinks.count\r\nif af.nodes(" + nextnode.ToString () + ").inlinks(i).org=af.nodes(" + nodeindex.ToString () + ") then af.nodes(" + nextnode.ToString () + ").inlinks.remove i\r\nnext i\r\n";
-							duringelse = true;
+							del (nodeindex, nodeindex + 1);
+							link (m, nodeindex + 1, "N");
+							f = true;
 							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-							duringelse = false;
+							f = false;
+							link (i, nodeindex + 1, "");
 							column = column - 1;
 							columncount = columncount + 1;
 							i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
 						}
 						row = rowcount;
-
-						i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
 					}
 
                     
@@ -967,12 +975,22 @@ namespace VbFlowConverter
                             break;
                         }
                     }
-                    // A braced for body draws nothing further. Only a single-statement body is
-                    // scanned.
+                    // A braced body is scanned up to its matching '}', a single-statement body up
+                    // to its ';'. Both are followed by the increment, then by the rest after them.
+                    westart = g - 1;
                     if (code [weend] == '{') {
-                     
-                    } else if (code [weend] == ';') {
-                        i = solve (g - 1, weend, "scan", i, j, k, l, m, b, f, infor, flag);
+                        westart = weend + 1;
+                        num = 1;
+                        while (num != 0) {
+                            weend++;
+                            if (code [weend] == '{')
+                                num++;
+                            else if (code [weend] == '}')
+                                num--;
+                        }
+                    }
+                    if (code [weend] == '}' || code [weend] == ';') {
+                        i = solve (westart, weend, "scan", i, j, k, l, m, b, f, infor, flag);
                         
                         d = false;
                         if (g - 2 - secondsemi > 1) {
@@ -994,7 +1012,7 @@ namespace VbFlowConverter
                             link (m, nodeindex + 1, "N");
                         }
 //End of for,scan again
-                        i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                        i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
                     }
                     break;
                     
@@ -1020,9 +1038,8 @@ namespace VbFlowConverter
                                 break;
                             }
                         }
-                        // A return with a word is drawn only when that word matches a recorded
-                        // function name. A return without a word (for example "return 0;") is
-                        // always drawn through its ';'.
+                        // A return whose word matches a recorded function name is drawn through its
+                        // ';' here. Every other return is drawn through its ';' below.
                         for (c = 0; c <= ftop - 1; c++) {
                             if (westring == ftable [c]) {
                                 for (retend = retstart; retend <= end; retend++) {
@@ -1034,13 +1051,12 @@ namespace VbFlowConverter
                                 }
                             }
                         }
-                    } else {
-                        for (c = retstart; c <= end; c++) {
-                            if (code [c] == ';') {
-                                draw (retstart - 6, c, "normal");
-                                link (nodeindex - 1, nodeindex, "");
-                                return i;
-                            }
+                    }
+                    for (c = retstart; c <= end; c++) {
+                        if (code [c] == ';') {
+                            draw (retstart - 6, c, "normal");
+                            link (nodeindex - 1, nodeindex, "");
+                            return i;
                         }
                     }
                     break;
