@@ -244,8 +244,12 @@ namespace VbFlowConverter
     //But it does,so I try to avoid this problem.This function is trying to control a little.
     private void del (int start, int end)
     {
-        // Pairs are pushed onto fixed arrays of 101 slots. More than 101 suppressed links would
-        // run past the arrays.
+        // Pairs are pushed onto arrays of 101 slots that double when full. link also reads the slot
+        // at ptop, so one slot past the top is kept free.
+        if (ptop + 1 >= delstart.Length) {
+            Array.Resize (ref delstart, delstart.Length * 2);
+            Array.Resize (ref delend, delend.Length * 2);
+        }
         delstart [ptop++] = start; //Add to stack
         delend [ptop - 1] = end;
     }
@@ -994,7 +998,7 @@ namespace VbFlowConverter
                         
                         d = false;
                         if (g - 2 - secondsemi > 1) {
-                            for (c = secondsemi + 1; c <= g - 2; c++) {
+                            for (c = secondsemi + 1; c <= g - 3; c++) {
                                 if (code [c] != ' ' && code [c] != '\r' && code[c] != '\n') {
                                     d = true;
                                     break;
@@ -1096,13 +1100,17 @@ namespace VbFlowConverter
     //Retype the loop that is used to solve(normal)
     private void 转换ToolStripMenuItem_Click (object sender, EventArgs e)
     {
-        // Repeats the tsolve steps on the existing code array, with no size argument. count and
-        // the output fields are not reset here, so they keep their previous values.
+        // Repeats the tsolve steps on the existing code array, with no size argument. count, ptop
+        // and ftop start again from 0 with their arrays. The output fields are not reset here, so
+        // they keep their previous values.
         ftable = new string[101];
         delstart = new int[101];
         delend = new int[101];
         info = new int[5];
         char c;
+        count = 0;
+        ptop = 0;
+        ftop = 0;
 
 		foreach (char d in code) {
 			c = d;

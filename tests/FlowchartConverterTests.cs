@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using VbFlowConverter;
 using Xunit;
@@ -32,6 +34,14 @@ public class FlowchartConverterTests
 		Assert.Equal (new[] { "int main() -> int n;", "int n; -> scanf(\"%d\", &n);", "scanf(\"%d\", &n); -> return 0;" }, links);
 		Assert.StartsWith ("af.nodes.add(1000,1000,2400,1200).shape = 1\r\naf.nodes(1).text =", script);
 		Assert.Contains ("af.nodes(1).drawstyle = 2\r\n", script);
+	}
+
+	[Fact]
+	public void TheMenuHandlerRunsAgainAfterTsolve ()
+	{
+		var converter = new FlowchartConverter ();
+		converter.tsolve ("int main()\r\n{\r\n\treturn 0;\r\n}\r\n", 80);
+		typeof (FlowchartConverter).GetMethod ("转换ToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke (converter, new object[] { null, EventArgs.Empty });
 	}
 
 	[Fact]
