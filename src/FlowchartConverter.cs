@@ -47,13 +47,10 @@ namespace VbFlowConverter
         //Turn the string to char
         //Get the length.
         size = s;
-        char c;
 		// count ends equal to the number of characters in main. The whole text, indices 0 to count
 		// - 1, is then parsed from the top.
-		foreach (char d in code) {
-			c = d;
+		foreach (char d in code)
 			count = count + 1;
-		}
         solve (0, count - 1, "normal", 0, 0, 0, 0, 0, false, false, false, false); 
         // Links are appended after all nodes, so every node a link names already exists when the
         // script runs.
@@ -1107,15 +1104,12 @@ namespace VbFlowConverter
         delstart = new int[101];
         delend = new int[101];
         info = new int[5];
-        char c;
         count = 0;
         ptop = 0;
         ftop = 0;
 
-		foreach (char d in code) {
-			c = d;
+		foreach (char d in code)
 			count = count + 1;
-		}
         solve (0, count - 1, "normal", 0, 0, 0, 0, 0, false, false, false, false);
         drawnode = drawnode + drawlink;
 	}
