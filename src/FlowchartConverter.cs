@@ -216,16 +216,16 @@ namespace VbFlowConverter
     {
         int i;
         //A link that was abandoned is not drawn
-        bool flag = false; 
+        bool abandoned = false;
 		// A link is skipped when its exact start/end pair was pushed by del. Only the slots from 0
 		// to ptop are searched.
 		for (i = 0; i <= ptop; i++) {
 			if (start == delstart [i] && end == delend [i]) {
-				flag = true;
+				abandoned = true;
 				break;
 			}
 		}
-        if (!flag) {
+        if (!abandoned) {
             linkcount++;
             drawlink = drawlink + "af.addlink af.nodes(" + start.ToString () + "),af.nodes(" + end.ToString () + ")\r\n";
             // The label goes on the start node's most recently added link, which is the one
@@ -275,9 +275,9 @@ namespace VbFlowConverter
         int k;
         int l;
         int m;
-        bool b;
+        bool inif;
         bool infor;
-        bool f;
+        bool inelse;
         int c;
         int num;
         int temp;
@@ -305,16 +305,16 @@ namespace VbFlowConverter
             return bif;
         
         // i, j, k and l carry the last node drawn inside an if branch, an else branch, a for and a
-        // while. Which one is updated depends on the matching flag b, f, infor or flag.
+        // while. Which one is updated depends on which of inif, inelse, infor or inwhile is set.
         i = bif;
         j = belse;
         k = bfor;
         l = bwhile;
         m = ifposition;
-        b = duringif;
+        inif = duringif;
         infor = duringfor;
-        f = duringelse;
-        bool flag = duringwhile;
+        inelse = duringelse;
+        bool inwhile = duringwhile;
         //Reading....
         switch (method) {
         case "normal": 
@@ -348,7 +348,7 @@ namespace VbFlowConverter
                 }
             }
             if (!first) {
-                i = solve (temp + 1, end, "normal", i, j, k, l, m, b, f, infor, flag);
+                i = solve (temp + 1, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
                 return i;
             }
 
@@ -431,10 +431,10 @@ namespace VbFlowConverter
             // The header is drawn before the body is scanned, so the body nodes are numbered after
             // it and the first body node links back to it.
             draw (prevline + 1, headline - 1, "function");
-            i = solve (temp + 1, g - 1, "scan", i, j, k, l, m, b, f, infor, flag);
+            i = solve (temp + 1, g - 1, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
             // The next function is searched from three characters after the closing brace. This
             // skips the '}' and the two characters that follow it.
-            i =	solve (g + 3, end, "normal", i, j, k, l, m, b, f, infor, flag);
+            i =	solve (g + 3, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
 
             break;
         case "scan": 
@@ -483,20 +483,20 @@ namespace VbFlowConverter
                     // 7 for getchar, 5 for scanf, 6 for fscanf, 4 for cout, 7 for fprintf and 6
                     // for return.
                     draw (westart - 3, weend, "input");
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     // Each new node is linked from the node numbered just before it, so statements
                     // are chained in drawing order.
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
                 case "getchar":
                     for (c = westart; c <= end; c++) {
@@ -509,18 +509,18 @@ namespace VbFlowConverter
                     }
                     draw (westart - 7, weend, "input");
 
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
                 case "scanf":
                     for (c = westart; c <= end; c++) {
@@ -533,18 +533,18 @@ namespace VbFlowConverter
                     }
                     draw (westart - 5, weend, "input");
 
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
 
                 case "fscanf":
@@ -559,18 +559,18 @@ namespace VbFlowConverter
                     }
                     draw (westart - 6, weend, "input");
 
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
 
                 case "cout":
@@ -584,18 +584,18 @@ namespace VbFlowConverter
                     }
                     draw (westart - 4, weend, "input");
 
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
                 //printf set input type,i think this is acceptable.
                 case "fprintf":
@@ -609,18 +609,18 @@ namespace VbFlowConverter
                     }
                     draw (westart - 7, weend, "input");
 
-                    if (b) {
+                    if (inif) {
                         i = nodeindex;
-                    } else if (f) {
+                    } else if (inelse) {
                         j = nodeindex;
                     } else if (infor) {
                         k = nodeindex;
-                    } else if (flag) {
+                    } else if (inwhile) {
                         l = nodeindex;
                     }
 
                     link (nodeindex - 1, nodeindex, "");
-                    i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                    i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     break;
                 case "if":
                     // Recording this column lets later draws in the same column count rows in
@@ -671,9 +671,9 @@ namespace VbFlowConverter
 								num--;
 							weend++;
 						}
-						b = true;
-						i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-						b = false;
+						inif = true;
+						i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+						inif = false;
 
 						iselse = false; 
 						for (c = weend; c <= end; c++) {
@@ -689,7 +689,7 @@ namespace VbFlowConverter
 						}
 						if (!iselse) {
 							link (m, nodeindex + 1, "N");
-							i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (weend, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							return i;
 						}
 						// The else branch is drawn one column to the right, starting from the
@@ -711,7 +711,7 @@ namespace VbFlowConverter
 								weend++;
 							}
 							row = rowelse;
-							f = true;
+							inelse = true;
 
 							// Suppresses the straight chain link from the last node of the
 							// then-branch to the first node of the else branch. The else branch is
@@ -719,8 +719,8 @@ namespace VbFlowConverter
 							del (nodeindex, nodeindex + 1); //Avoid blocking.get more details in del()                        
 							link (m, nodeindex + 1, "N"); 
 							j = nodeindex; 
-							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-							f = false; 
+							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+							inelse = false; 
 							link (i, nodeindex + 1, "");
 
 							// The column returns to the if's column, and columncount grows. The
@@ -729,7 +729,7 @@ namespace VbFlowConverter
 							column = column - 1;
 							columncount = columncount + 1;
 
-							i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (weend, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 
 						} else if (code [westart] == 'i') { //Else if
 							row = rowelse;
@@ -754,24 +754,24 @@ namespace VbFlowConverter
 								}
 								del (nodeindex, nodeindex + 1); 
 								link (m, nodeindex + 1, "N");
-								f = true;
-								j = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-								f = false;
+								inelse = true;
+								j = solve (westend, weend - 2, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+								inelse = false;
 								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
-								i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+								i = solve (weend, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							} else if (code [westart] == ';') { 
 
 								del (nodeindex, nodeindex + 1);
 								link (m, nodeindex + 1, "N");
-								f = true;
-								j = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-								f = false;
+								inelse = true;
+								j = solve (westend, westart, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+								inelse = false;
 								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
-								i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+								i = solve (westart + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 
 							}
 
@@ -781,22 +781,22 @@ namespace VbFlowConverter
 							del (nodeindex, nodeindex + 1);
 
 							link (m, nodeindex + 1, "N");
-							f = true;
-							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-							f = false;
+							inelse = true;
+							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+							inelse = false;
 							link (i, nodeindex + 1, "");
 
 							column = column - 1;
 							columncount = columncount + 1;
-							i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (westart + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 						}
 						// After an if/else, rows continue from rowcount, the number of rows
 						// counted in this column.
 						row = rowcount;
 					} else { //if pression has only one line.
-						b = true;
-						i = solve (weend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-						b = false;
+						inif = true;
+						i = solve (weend, westart, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+						inif = false;
 
 						elsefound = false; 
 						for (c = westart + 1; c <= end; c++) {
@@ -812,7 +812,7 @@ namespace VbFlowConverter
 							// With no else, the decision links with "N" to whatever node is drawn
 							// next.
 							link (m, nodeindex + 1, "N");
-							i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (westart + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							return i;
 						}
 						row = rowelse;
@@ -830,18 +830,18 @@ namespace VbFlowConverter
 								weend++;
 							}
 							row = rowelse;
-							f = true;
+							inelse = true;
 							// Suppresses the chain link from the then-part's last node to the else
 							// part's first node, as in the braced then-part.
 							del (nodeindex, nodeindex + 1);
 							link (m, nodeindex + 1, "N");
 							j = nodeindex;
-							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-							f = false;
+							i = solve (westart + 1, weend - 2, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+							inelse = false;
 							link (i, nodeindex + 1, "");
 							column = column - 1;
 							columncount = columncount + 1;
-							i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (weend, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 						} else if (code [westart] == 'i') { //Else if
 							row = rowelse;
 							columncount = columncount + 1;
@@ -865,23 +865,23 @@ namespace VbFlowConverter
 								}
 								del (nodeindex, nodeindex + 1);
 								link (m, nodeindex + 1, "N");
-								f = true;
-								j = solve (westend, weend - 2, "scan", i, j, k, l, m, b, f, infor, flag);
-								f = false;
+								inelse = true;
+								j = solve (westend, weend - 2, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+								inelse = false;
 								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
-								i = solve (weend, end, "scan", i, j, k, l, m, b, f, infor, flag);
+								i = solve (weend, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							} else if (code [westart] == ';') { 
 								del (nodeindex, nodeindex + 1);
 								link (m, nodeindex + 1, "N");
-								f = true;
-								j = solve (westend, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-								f = false;
+								inelse = true;
+								j = solve (westend, westart, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+								inelse = false;
 								link (i, nodeindex + 1, "");
 								column = column - 1;
 								columncount = columncount + 1;
-								i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+								i = solve (westart + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							}
 
 						} else {
@@ -889,13 +889,13 @@ namespace VbFlowConverter
 							row = rowelse;
 							del (nodeindex, nodeindex + 1);
 							link (m, nodeindex + 1, "N");
-							f = true;
-							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, b, f, infor, flag);
-							f = false;
+							inelse = true;
+							i = solve (elsei + 4, westart, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+							inelse = false;
 							link (i, nodeindex + 1, "");
 							column = column - 1;
 							columncount = columncount + 1;
-							i = solve (westart + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (westart + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 						}
 						row = rowcount;
 					}
@@ -991,7 +991,7 @@ namespace VbFlowConverter
                         }
                     }
                     if (code [weend] == '}' || code [weend] == ';') {
-                        i = solve (westart, weend, "scan", i, j, k, l, m, b, f, infor, flag);
+                        i = solve (westart, weend, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                         
                         d = false;
                         if (g - 2 - secondsemi > 1) {
@@ -1013,7 +1013,7 @@ namespace VbFlowConverter
                             link (m, nodeindex + 1, "N");
                         }
 //End of for,scan again
-                        i = solve (weend + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+                        i = solve (weend + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                     }
                     break;
                     
@@ -1071,17 +1071,17 @@ namespace VbFlowConverter
 					for (c = westart; c <= end; c++) {
 						if (code [c] == ';') {
 							draw (westart, c, "normal");
-							if (b) {
+							if (inif) {
 								i = nodeindex;
-							} else if (f) {
+							} else if (inelse) {
 								j = nodeindex;
 							} else if (infor) {
 								k = nodeindex;
-							} else if (flag) {
+							} else if (inwhile) {
 								l = nodeindex;
 							}
 							link (nodeindex - 1, nodeindex, "");
-							i = solve (c + 1, end, "scan", i, j, k, l, m, b, f, infor, flag);
+							i = solve (c + 1, end, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
 							return i;
 						}
 					}
