@@ -5,7 +5,7 @@ namespace VbFlowConverter
 	public class FlowchartConverter
 	{
     private char[] code; //The C code
-    private int _t; //Location of '('
+    private int paren; //Location of '('
     private string[] ftable; //The table of the user defined functions.
     private int linkcount; //The number of the links
     private int elsei; //The index of "else"
@@ -18,7 +18,7 @@ namespace VbFlowConverter
     private int ptop; //Top of the stack in delstart and delend.
     private string output = "";
     private int count = 0; //The length of the source string.
-    private int node = 0; //Used to find the end of a function body.
+    private int bodyend = 0; //Used to find the end of a function body.
     private int nodeindex = 0; //Index of the node.
     private int preifnode = -1; //The node before the if
     private int functionindex = 0; //The number of the function nodes.
@@ -280,7 +280,7 @@ namespace VbFlowConverter
         bool inelse;
         int c;
         int num;
-        int temp;
+        int brace;
         int prevline;
         int headline;
         bool found;
@@ -318,7 +318,7 @@ namespace VbFlowConverter
         //Reading....
         switch (method) {
         case "normal": 
-            temp = 0;
+            brace = 0;
             prevline = 0;
             headline = 0;
             found = false; 
@@ -327,7 +327,7 @@ namespace VbFlowConverter
             // scan of top-level text ends.
             for (c = start; c <= end; c++) {
                 if (code [c] == '{') {
-                    temp = c;
+                    brace = c;
                     found = true;
                     break;
                 }
@@ -338,7 +338,7 @@ namespace VbFlowConverter
             first = true;
             // Only whitespace may sit between ')' and '{' for this to count as a function header.
             // Otherwise the brace is skipped and the search resumes after it.
-            for (c = temp - 1; c >= start; c--) {
+            for (c = brace - 1; c >= start; c--) {
                 if (code [c] == ')') {
                     break;
                 }
@@ -348,41 +348,41 @@ namespace VbFlowConverter
                 }
             }
             if (!first) {
-                i = solve (temp + 1, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
+                i = solve (brace + 1, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
                 return i;
             }
 
-            for (c = temp - 1; c >= start; c--) {
+            for (c = brace - 1; c >= start; c--) {
                 if (code [c] == '(') {
-                    _t = c;
+                    paren = c;
                     break;
                 }
             }
-            int t=-1;
+            int namestart=-1;
             // The letters directly before '(' form the function name. It is stored in ftable so
             // that "return" can later tell whether it returns a call to a user function. The name
             // stops at the first non-letter, so digits and underscores cut it short.
-            for (c=_t-1;c>=start;c--)
+            for (c=paren-1;c>=start;c--)
             {
                 if (code[c]<='Z'&&code[c]>='A'||code[c]>='a'&&code[c]<='z')
                 {
-                    t=c;
+                    namestart=c;
                 }
                 else
                 {
                     break;
                 }
             }
-            if (t!=-1)
+            if (namestart!=-1)
             {
-                for (c=t;c<_t;c++)
+                for (c=namestart;c<paren;c++)
                     func=func+code[c];
                 ftable[ftop++]=func;
                 func="";
             }
             // headline is the newline ending the line before the '{'. prevline is the newline
             // before that, so the header text is the line between them.
-            for (c = temp - 1; c >= start; c--) {
+            for (c = brace - 1; c >= start; c--) {
                 if (code [c] == '\n') {
                     headline = c;
                     break;
@@ -413,25 +413,25 @@ namespace VbFlowConverter
                     draw (start, prevline - 2, "predefinition");
                 }
             }
-            node = temp + 1;
+            bodyend = brace + 1;
 
             num = 1;
-            // Brace matching runs from the character after '{' until the count returns to 0. node
-            // then sits one past the matching '}', and g is that '}'. An unbalanced body runs past
-            // the end of the array.
+            // Brace matching runs from the character after '{' until the count returns to 0.
+            // bodyend then sits one past the matching '}', and g is that '}'. An unbalanced body
+            // runs past the end of the array.
             while(num!=0){
-                if(code[node]=='{')
+                if(code[bodyend]=='{')
                     num++;
-                else if(code[node]=='}')
+                else if(code[bodyend]=='}')
                     num--;
-                node++;
+                bodyend++;
             }
-            g=node-1;
+            g=bodyend-1;
 
             // The header is drawn before the body is scanned, so the body nodes are numbered after
             // it and the first body node links back to it.
             draw (prevline + 1, headline - 1, "function");
-            i = solve (temp + 1, g - 1, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
+            i = solve (brace + 1, g - 1, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
             // The next function is searched from three characters after the closing brace. This
             // skips the '}' and the two characters that follow it.
             i =	solve (g + 3, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
