@@ -284,10 +284,10 @@ namespace VbFlowConverter
         int prevline;
         int headline;
         bool found;
-        bool first;
+        bool isheader;
         bool hasline;
         bool notempty;
-        bool d;
+        bool nonblank;
         int g;
         int firstsemi;
         int secondsemi;
@@ -335,7 +335,7 @@ namespace VbFlowConverter
             if (!found) {
                 return i;
             }
-            first = true;
+            isheader = true;
             // Only whitespace may sit between ')' and '{' for this to count as a function header.
             // Otherwise the brace is skipped and the search resumes after it.
             for (c = brace - 1; c >= start; c--) {
@@ -343,11 +343,11 @@ namespace VbFlowConverter
                     break;
                 }
                 if (code[c] != ' ' && code[c] !=	'\r'	&&	code[c]	!=	'\n'	&&	code[c]	!='\t')	{
-                    first = false;
+                    isheader = false;
                     break;
                 }
             }
-            if (!first) {
+            if (!isheader) {
                 i = solve (brace + 1, end, "normal", i, j, k, l, m, inif, inelse, infor, inwhile);
                 return i;
             }
@@ -933,32 +933,32 @@ namespace VbFlowConverter
                             secondsemi = c;
 					
                     }
-                    d = false;
+                    nonblank = false;
                     // The init part is drawn only if it holds a non-blank character. Tabs count as
                     // non-blank here.
                     if (firstsemi - westart > 1) {
                         for (c = westart + 1; c <= firstsemi - 1; 	c++) {
                             if (code [c] != ' ' && code [c] != '\r'	&&	code[c]	!=	'\n') {
-                                d = true;
+                                nonblank = true;
                                 break;
                             }
                         }
                     }
-                    if (d) {
+                    if (nonblank) {
                         draw (westart + 1, firstsemi - 1, "normal");
                         link (nodeindex - 1, nodeindex, "");
                     }
 
-                    d = false;
+                    nonblank = false;
                     if (secondsemi - firstsemi > 1) {
                         for (c = firstsemi + 1; c <= secondsemi - 1; c++) {
                             if (code [c] != ' ' && code [c] != '\r'	&&	code[c]	!=	'\n') {
-                                d = true;
+                                nonblank = true;
                                 break;
                             }
                         }
                     }
-                    if (d) {
+                    if (nonblank) {
                         // The loop condition is drawn as a decision, and m is reassigned to it so
                         // the increment can loop back to it.
                         draw (firstsemi + 1, secondsemi - 1, "if");
@@ -993,16 +993,16 @@ namespace VbFlowConverter
                     if (code [weend] == '}' || code [weend] == ';') {
                         i = solve (westart, weend, "scan", i, j, k, l, m, inif, inelse, infor, inwhile);
                         
-                        d = false;
+                        nonblank = false;
                         if (g - 2 - secondsemi > 1) {
                             for (c = secondsemi + 1; c <= g - 3; c++) {
                                 if (code [c] != ' ' && code [c] != '\r' && code[c] != '\n') {
-                                    d = true;
+                                    nonblank = true;
                                     break;
                                 }
                             }
                         }
-                        if (d) {
+                        if (nonblank) {
                             draw (secondsemi + 1, g - 3, "normal");
                             // The increment node is linked back to the condition, and the
                             // condition gets an "N" exit. The chain link from the increment to the
